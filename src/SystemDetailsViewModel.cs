@@ -182,8 +182,6 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
             }
             catch (Exception ex)
             {
-                // Without an inner exception only the log is written and no warning message is
-                // set.
                 string errmsg = string.Empty;
 
                 if (ex.InnerException != null)
@@ -219,7 +217,7 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
                 else
                 {
                     _logger.Error(ex.Message, ex);
-
+                    InventoryScanWarningMessage = App.LoadResource<string>("localSysDetailsNoInventory");
                 }
 
             }

@@ -354,7 +354,7 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
             IUpdateViewModel updateViewModel = App.Current.ViewModelLocator.UpdateViewModel;
             App.Current.CanShowMainWindow = true;
 
-            App.Current.Dispatcher.Invoke(() =>
+            bool guiAlreadyUpdated = App.Current.Dispatcher.Invoke(() =>
             {
                 if (App.Current.MainWindow != null && App.Current.MainWindow is MainWindow)
                 {
@@ -363,7 +363,7 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
                     if ((GUIVisualState)Enum.Parse(typeof(GUIVisualState), updateViewModel.State.ToString()) == GUIVisualState.FirstPendingRestart)
                     {
                         _logger.Info("GUI already updated.");
-                        return;
+                        return true;
                     }
                 }
                 else
@@ -373,7 +373,13 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
                     updateViewModel.State = GUIUpdateProcessState.FirstPendingRestart;
                     updateViewModel.UpdateResult = new UpdateResult(0, 0, 0, true);
                 }
+                return false;
             });
+
+            if (guiAlreadyUpdated)
+            {
+                return;
+            }
 
             ShowMainWindow();
             ToastResult = false;
@@ -383,14 +389,14 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
         {
             IUpdateViewModel updateViewModel = App.Current.ViewModelLocator.UpdateViewModel;
 
-            App.Current.Dispatcher.Invoke(() =>
+            bool guiAlreadyUpdated = App.Current.Dispatcher.Invoke(() =>
             {
                 if (App.Current.MainWindow != null && App.Current.MainWindow is MainWindow)
                 {
-                    if ((GUIVisualState)Enum.Parse(typeof(GUIVisualState), updateViewModel.State.ToString()) == GUIVisualState.ApplyUpdatesDone)
+                    if ((GUIVisualState)Enum.Parse(typeof(GUIVisualState), updateViewModel.State.ToString()) == GUIVisualState.UpdatesAppliedV3)
                     {
                         _logger.Info("GUI already updated.");
-                        return;
+                        return true;
                     }
                 }
                 else
@@ -398,7 +404,13 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
                     updateViewModel.State = GUIUpdateProcessState.UpdatesAppliedV3;
                     updateViewModel.UpdateResult = new UpdateResult(0, 0, 0);
                 }
+                return false;
             });
+
+            if (guiAlreadyUpdated)
+            {
+                return;
+            }
 
             ShowMainWindow();
             ToastResult = false;
