@@ -39,9 +39,9 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
 
                 // The client call blocks on .Result inside the task, so faults surface wrapped in
                 // AggregateException, which is why that case is caught separately below.
-                await instanceHandler.ExecuteClientTask((T) =>
+                await instanceHandler.ExecuteClientTask(client =>
                 {
-                    InventoryData = T.GetInventoryDataAsync(CancellationToken.None,
+                    InventoryData = client.GetInventoryDataAsync(CancellationToken.None,
                         new Progress<OperationProgress>()).Result;
 
                 });
@@ -58,9 +58,9 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
                         var detail = new SystemDetailsEntryItem();
                         // The WMI caption is asked for separately from the inventory; if it yields
                         // nothing, the generic Windows resource string is used instead.
-                        new ServiceHandler<IWin32_OperatingSystem>(ServiceFactoryPool.Get("WindowsManagement.Principal")).ExecuteCommand(t =>
+                        new ServiceHandler<IWin32_OperatingSystem>(ServiceFactoryPool.Get("WindowsManagement.Principal")).ExecuteCommand(operatingSystemService =>
                         {
-                            Win32_OperatingSystemModel osModel = t.Get();
+                            Win32_OperatingSystemModel osModel = operatingSystemService.Get();
                             osInfo = osModel.Caption;
                         }, 3);
                         detail.ComponentType = App.LoadResource<string>("localSysDetailsOS");

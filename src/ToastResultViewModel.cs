@@ -129,9 +129,9 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
                             downloadUpdateProgress.ProgressChanged += (sender, status) => { _logger.Info($"Download completion : {status.Completion * 100f}"); };
 
                             ILoader instanceHandler = new InstanceHandler(App.ApplicationInfo);
-                            instanceHandler.ExecuteClient(T =>
+                            instanceHandler.ExecuteClient(client =>
                             {
-                                _downloadResult = T.DownloadUpdatesAsync(
+                                _downloadResult = client.DownloadUpdatesAsync(
                                      _availableUpdates,
                                      downloadUpdateCancelToken,
                                      downloadUpdateProgress,
@@ -171,9 +171,9 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
                 determineUpdateProgress.ProgressChanged += (sender, status) => { _logger.Info($"Stage : {status.Stage} Completion {status.Completion * 100f}"); };
 
                 ILoader instanceHandler = new InstanceHandler(App.ApplicationInfo);
-                instanceHandler.ExecuteClient(T =>
+                instanceHandler.ExecuteClient(client =>
                 {
-                    applicableUpdates = T.GetApplicableUpdatesDataAsync(
+                    applicableUpdates = client.GetApplicableUpdatesDataAsync(
                         determineUpdateCancelToken,
                         determineUpdateProgress,
                         updateView.GetFilterCriteria(),
@@ -298,7 +298,7 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
                             bool autoReboot = false;
 
                             ILoader instanceHandler = new InstanceHandler(App.ApplicationInfo);
-                            instanceHandler.ExecuteClient(T =>
+                            instanceHandler.ExecuteClient(client =>
                             {
                                 // Silent mode with restart deferral marks the install as a
                                 // scheduled action; otherwise the call is made without that extra
@@ -307,7 +307,7 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
                                 {
                                     Dictionary<string, object> installData = new Dictionary<string, object>();
                                     installData.Add("IS_SCHEDULED_ACTION", true);
-                                    applyResult = T.ApplyUpdatesAsync(
+                                    applyResult = client.ApplyUpdatesAsync(
                                      _availableUpdates,
                                      installUpdateCancelToken,
                                      autoReboot,
@@ -318,7 +318,7 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
                                 }
                                 else
                                 {
-                                    applyResult = T.ApplyUpdatesAsync(
+                                    applyResult = client.ApplyUpdatesAsync(
                                      _availableUpdates,
                                      installUpdateCancelToken,
                                      autoReboot,
@@ -489,9 +489,9 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
             {
                 CustomNotificationXML customNotification = new CustomNotificationXML();
                 ILoader instanceHandler = new InstanceHandler(App.ApplicationInfo);
-                instanceHandler.ExecuteClient(T =>
+                instanceHandler.ExecuteClient(client =>
                 {
-                    customNotification = T.GetCustomNotificationDetails();
+                    customNotification = client.GetCustomNotificationDetails();
                 });
 
                 return customNotification;

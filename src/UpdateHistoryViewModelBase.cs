@@ -25,9 +25,9 @@ namespace Torritix.RALTARIO.ViewModels.Base
         {
             List<LogEntry> history = null;
             ILoader instanceHandler = new InstanceHandler(App.ApplicationInfo);
-            instanceHandler.ExecuteClient(T =>
+            instanceHandler.ExecuteClient(client =>
             {
-                history = T.GetUpdateHistory();
+                history = client.GetUpdateHistory();
             });
             return history;
         }

@@ -99,9 +99,9 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
             {
                 ExtendedApplicableUpdatesData applicableUpdates = null;
                 ILoader instanceHandler = new InstanceHandler(App.ApplicationInfo);
-                await instanceHandler.ExecuteClientTask(T =>
+                await instanceHandler.ExecuteClientTask(client =>
                 {
-                    applicableUpdates = T.GetApplicableUpdatesDataAsync(CancellationToken.None,
+                    applicableUpdates = client.GetApplicableUpdatesDataAsync(CancellationToken.None,
                         new Progress<OperationProgress>(), GetFilterCriteria(), null, null, null, false).Result;
                 });
 
