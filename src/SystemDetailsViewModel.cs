@@ -31,7 +31,7 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
 
             try
             {
-                InventoryData InventoryData = null;
+                InventoryData inventoryData = null;
 
                 ILoader instanceHandler = new InstanceHandler(App.ApplicationInfo);
 
@@ -41,18 +41,18 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
                 // AggregateException, which is why that case is caught separately below.
                 await instanceHandler.ExecuteClientTask(client =>
                 {
-                    InventoryData = client.GetInventoryDataAsync(CancellationToken.None,
+                    inventoryData = client.GetInventoryDataAsync(CancellationToken.None,
                         new Progress<OperationProgress>()).Result;
 
                 });
                 // Skipped when the call throws; the reset after the catch blocks covers that path.
                 IsLoading = false;
 
-                if (InventoryData != null && InventoryData.Inventory != null)
+                if (inventoryData != null && inventoryData.Inventory != null)
                 {
                     string osInfo = string.Empty;
 
-                    var inventoryOperatingSystem = InventoryData.Inventory.OperatingSystem;
+                    var inventoryOperatingSystem = inventoryData.Inventory.OperatingSystem;
                     if (inventoryOperatingSystem != null)
                     {
                         var detail = new SystemDetailsEntryItem();
@@ -91,7 +91,7 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
 
                     // Each branch copies the one identifier that subtype carries; devices of any
                     // other type are left out of the listing.
-                    foreach (var device in InventoryData.Inventory.DeviceList)
+                    foreach (var device in inventoryData.Inventory.DeviceList)
                     {
                         if (device is InventoryPciDevice)
                         {

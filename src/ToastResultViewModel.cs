@@ -124,14 +124,14 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
                         if (_availableUpdates != null)
                         {
                             CancellationToken downloadUpdateCancelToken = default(CancellationToken);
-                            UpdatesDownloadResult _downloadResult = null;
+                            UpdatesDownloadResult downloadResult = null;
                             Progress<OperationProgress> downloadUpdateProgress = new Progress<OperationProgress>();
                             downloadUpdateProgress.ProgressChanged += (sender, status) => { _logger.Info($"Download completion : {status.Completion * 100f}"); };
 
                             ILoader instanceHandler = new InstanceHandler(App.ApplicationInfo);
                             instanceHandler.ExecuteClient(client =>
                             {
-                                _downloadResult = client.DownloadUpdatesAsync(
+                                downloadResult = client.DownloadUpdatesAsync(
                                      _availableUpdates,
                                      downloadUpdateCancelToken,
                                      downloadUpdateProgress,
@@ -221,18 +221,18 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
                     if (App.Current.MainWindow != null && App.Current.MainWindow is MainWindow)
                     {
                         _logger.Info("Main Window  : Not null");
-                        GUIVisualState mcurrentState = (GUIVisualState)Enum.Parse(typeof(GUIVisualState), updateView.State.ToString());
+                        GUIVisualState currentState = (GUIVisualState)Enum.Parse(typeof(GUIVisualState), updateView.State.ToString());
 
                         // States before PreDetermineUpdatesInitV2 have no scan results yet, so a
                         // fresh check is started.
-                        if (mcurrentState < GUIVisualState.PreDetermineUpdatesInitV2)
+                        if (currentState < GUIVisualState.PreDetermineUpdatesInitV2)
                         {
-                            _logger.Info($@"Current visual state {mcurrentState} is not valid for toast.");
+                            _logger.Info($@"Current visual state {currentState} is not valid for toast.");
                             App.Current.ViewModelLocator.UpdateViewModel.CheckForUpdatesCommand.Execute(null);
                         }
                         else
                         {
-                            _logger.Info($@"Current visual state {mcurrentState} is updated state than toast.");
+                            _logger.Info($@"Current visual state {currentState} is updated state than toast.");
                         }
                     }
                     else

@@ -57,24 +57,24 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
         /// </summary>
         private UpdateHistoryItem MakeHistoryItem(LogEntry entry)
         {
-            var updatehistory = new UpdateHistoryItem();
+            var historyItem = new UpdateHistoryItem();
             try
             {
                 entry.Data.TryGetValue("Name", out string appName);
-                updatehistory.Title = appName;
+                historyItem.Title = appName;
 
-                entry.Data.TryGetValue("UpdateType", out string Type);
-                updatehistory.Type = Type;
+                entry.Data.TryGetValue("UpdateType", out string updateType);
+                historyItem.Type = updateType;
 
-                updatehistory.DateUpdated = entry.Timestamp;
+                historyItem.DateUpdated = entry.Timestamp;
 
-                entry.Data.TryGetValue("VendorVersion", out string Version);
-                updatehistory.Version = Version;
+                entry.Data.TryGetValue("VendorVersion", out string version);
+                historyItem.Version = version;
 
                 if (entry.Data.ContainsKey("Process"))
-                    updatehistory.IsAdvDrvRestoreUpdate = entry.Data["Process"].Equals(LogDataProcess.OnDemand.ToString()) ? true : false;
+                    historyItem.IsAdvDrvRestoreUpdate = entry.Data["Process"].Equals(LogDataProcess.OnDemand.ToString()) ? true : false;
                 else
-                    updatehistory.IsAdvDrvRestoreUpdate = false;
+                    historyItem.IsAdvDrvRestoreUpdate = false;
 
             }
             catch (Exception ex)
@@ -82,7 +82,7 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
                 _logger.Error("Error Occurred.", ex);
             }
 
-            return updatehistory;
+            return historyItem;
         }
 
     }
