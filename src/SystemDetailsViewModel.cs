@@ -93,44 +93,38 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
                     // other type are left out of the listing.
                     foreach (var device in inventoryData.Inventory.DeviceList)
                     {
-                        if (device is InventoryPciDevice)
+                        if (device is InventoryPciDevice pciDevice)
                         {
-                            var pciDevice = device as InventoryPciDevice;
                             UpdateDeviceDetailsInfo(pciDevice, out SystemDetailsEntryItem deviceDetails);
                             deviceDetails.Device = pciDevice.DeviceId;
                             listSystemDetails.Add(deviceDetails);
                         }
-                        else if (device is InventoryAcpiPnpDevice)
+                        else if (device is InventoryAcpiPnpDevice acpiDevice)
                         {
-                            var ioAcpiDevice = device as InventoryAcpiPnpDevice;
-                            UpdateDeviceDetailsInfo(ioAcpiDevice, out SystemDetailsEntryItem deviceDetails);
-                            deviceDetails.HardwareID = ioAcpiDevice.HardwareId;
+                            UpdateDeviceDetailsInfo(acpiDevice, out SystemDetailsEntryItem deviceDetails);
+                            deviceDetails.HardwareID = acpiDevice.HardwareId;
                             listSystemDetails.Add(deviceDetails);
                         }
-                        else if (device is InventoryComponentDevice)
+                        else if (device is InventoryComponentDevice componentDevice)
                         {
-                            var componentDevice = device as InventoryComponentDevice;
                             UpdateDeviceDetailsInfo(componentDevice, out SystemDetailsEntryItem deviceDetails);
                             deviceDetails.ServiceTag = componentDevice.ServiceTag;
                             listSystemDetails.Add(deviceDetails);
                         }
-                        else if (device is InventoryApplicationComponentDevice)
+                        else if (device is InventoryApplicationComponentDevice applicationDevice)
                         {
-                            var applicationDevice = device as InventoryApplicationComponentDevice;
                             UpdateDeviceDetailsInfo(applicationDevice, out SystemDetailsEntryItem deviceDetails);
                             deviceDetails.PackageFamilyName = applicationDevice.PackageFamilyName;
                             listSystemDetails.Add(deviceDetails);
                         }
-                        else if (device is InventoryExtensionDevice)
+                        else if (device is InventoryExtensionDevice extensionDevice)
                         {
-                            var extensionDevice = device as InventoryExtensionDevice;
                             UpdateDeviceDetailsInfo(extensionDevice, out SystemDetailsEntryItem deviceDetails);
                             deviceDetails.ExtensionID = extensionDevice.ExtensionID;
                             listSystemDetails.Add(deviceDetails);
                         }
-                        else if (device is InventorySoftwareComponentDevice)
+                        else if (device is InventorySoftwareComponentDevice softwareDevice)
                         {
-                            var softwareDevice = device as InventorySoftwareComponentDevice;
                             UpdateDeviceDetailsInfo(softwareDevice, out SystemDetailsEntryItem deviceDetails);
                             deviceDetails.SoftwareComponentClassID = softwareDevice.SoftwareComponentClassID;
                             listSystemDetails.Add(deviceDetails);

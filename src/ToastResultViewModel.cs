@@ -199,7 +199,7 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
                 }
 
                 _availableUpdates = filteredUpdates;
-                UpdateCount = _availableUpdates.Count();
+                UpdateCount = _availableUpdates.Count;
             }
             catch (Exception ex)
             {

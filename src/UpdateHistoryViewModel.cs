@@ -72,7 +72,7 @@ namespace Torritix.RALTARIO.ViewModels.Concrete
                 historyItem.Version = version;
 
                 if (entry.Data.ContainsKey("Process"))
-                    historyItem.IsAdvDrvRestoreUpdate = entry.Data["Process"].Equals(LogDataProcess.OnDemand.ToString()) ? true : false;
+                    historyItem.IsAdvDrvRestoreUpdate = entry.Data["Process"].Equals(LogDataProcess.OnDemand.ToString());
                 else
                     historyItem.IsAdvDrvRestoreUpdate = false;
 
